@@ -1,0 +1,176 @@
+using RWCustom;
+using MonoMod.RuntimeDetour;
+using BepInEx;
+using System.Security.Permissions;
+using System.Security;
+using Fisobs;
+using Fisobs.Sandbox;
+using Fisobs.Core;
+using UnityEngine;
+using DinoLib.Fire;
+
+namespace FatMan
+{
+    /// <summary>
+    /// Largest warhead. It does the same region-wide kill as the region nuke, then its graphics
+    /// deliberately crash the game.
+    /// </summary>
+    public class GameNuke : PlayerCarryableItem, IDrawable, SharedPhysics.IProjectileTracer
+    {
+        public AbstractGameNuke Abstr
+        {
+            get;
+        }
+
+        public int facingDir = 1;
+        public Creature shotBy;
+        public bool Shooting;
+
+        public GameNuke(AbstractGameNuke abstr, Vector2 pos, Vector2 vel) : base(abstr)
+        {
+            Abstr = abstr;
+            // Largest chunk, with radius 22 and mass 0.6.
+            bodyChunks = new[] {
+                new BodyChunk(this, 0, new Vector2(0f, 0f), 22f, 0.6f)
+            };
+            bodyChunkConnections = new PhysicalObject.BodyChunkConnection[0];
+            airFriction = 0.999f;
+            gravity = 0.9f;
+            bounce = 0.4f;
+            surfaceFriction = 0.4f;
+            collisionLayer = 1;
+            waterFriction = 0.98f;
+            buoyancy = 0.1f;
+            firstChunk.loudness = 4f;
+
+            firstChunk.pos = pos;
+            firstChunk.vel = vel;
+        }
+
+        public void ApplyPalette(RoomCamera.SpriteLeaser sLeaser, RoomCamera rCam, RoomPalette palette)
+        {
+        }
+
+        public void InitiateSprites(RoomCamera.SpriteLeaser sLeaser, RoomCamera rCam)
+        {
+            sLeaser.sprites = new FSprite[]
+            {
+                new FSprite("FatManGameNuke", true)
+                {
+                    scale = 2.0f,
+                }
+            };
+            AddToContainer(sLeaser, rCam, null);
+        }
+        public virtual void AddToContainer(RoomCamera.SpriteLeaser sLeaser, RoomCamera rCam, FContainer newContatiner)
+        {
+            if (newContatiner == null)
+            {
+                newContatiner = rCam.ReturnFContainer("Items");
+            }
+            for (int i = sLeaser.sprites.Length - 1; i >= 0; i--)
+            {
+                sLeaser.sprites[i].RemoveFromContainer();
+                newContatiner.AddChild(sLeaser.sprites[i]);
+            }
+        }
+        public void DrawSprites(RoomCamera.SpriteLeaser sLeaser, RoomCamera rCam, float timeStacker, Vector2 camPos)
+        {
+            sLeaser.sprites[0].x = Mathf.Lerp(firstChunk.lastPos.x, firstChunk.pos.x, timeStacker) - camPos.x;
+            sLeaser.sprites[0].y = Mathf.Lerp(firstChunk.lastPos.y, firstChunk.pos.y, timeStacker) - camPos.y;
+            if(facingDir > 0)
+            {
+                sLeaser.sprites[0].scaleX = 2f;
+            } else
+            {
+                sLeaser.sprites[0].scaleX = -2f;
+            }
+            if (slatedForDeletetion || this.room != rCam.room)
+            {
+                sLeaser.CleanSpritesAndRemove();
+            }
+        }
+
+        public override void Collide(PhysicalObject otherObject, int myChunk, int otherChunk)
+        {
+            if (Shooting)
+            {
+                Explode();
+            }
+        }
+
+        public bool HitThisObject(PhysicalObject obj)
+        {
+            if (Shooting)
+            {
+                Explode();
+            }
+            return true;
+        }
+
+        public bool HitThisChunk(BodyChunk chunk)
+        {
+            if (Shooting)
+            {
+                Explode();
+            }
+            return true;
+        }
+
+        public override void HitByWeapon(Weapon weapon)
+        {
+            base.HitByWeapon(weapon);
+            shotBy = weapon.thrownBy;
+            Explode();
+        }
+
+        public override void HitByExplosion(float hitFac, Explosion explosion, int hitChunk)
+        {
+            base.HitByExplosion(hitFac, explosion, hitChunk);
+            shotBy = explosion.killTagHolder;
+            Explode();
+        }
+
+        public override void TerrainImpact(int chunk, IntVector2 direction, float speed, bool firstContact)
+        {
+            base.TerrainImpact(chunk, direction, speed, firstContact);
+            if (Shooting)
+            {
+                Explode();
+            }
+        }
+
+        /// <summary>
+        /// There are no fire particles here. Everything after the kill loop ends in a crash anyway.
+        /// </summary>
+        public void Explode()
+        {
+            room.AddObject(new Explosion(room, this, firstChunk.pos, 900, 9999f, 60f, 500f, 100f, 30f, shotBy, 1f, 50f, 500f));
+            room.AddObject(new ShockWave(firstChunk.pos, 9999f, 1f, 200, true));
+            room.PlaySound(SoundID.Bomb_Explode, firstChunk.pos, 180f, 0.1f);
+            for (int j = 0; j < room.world.NumberOfRooms; j++)
+            {
+                var nextRoom = room.world.GetAbstractRoom(room.world.firstRoomIndex + j);
+                if (nextRoom.shelter)
+                    continue;
+
+                foreach (var playerAbstract in nextRoom.creatures)
+                {
+                    if (playerAbstract.realizedCreature is not null)
+                    {
+                        if (shotBy is not null)
+                            playerAbstract.realizedCreature.SetKillTag(shotBy.abstractCreature);
+                        playerAbstract.realizedCreature.Deafen(9999);
+                        playerAbstract.realizedCreature.Die();
+                        playerAbstract.realizedCreature.Destroy();
+                    }
+                    playerAbstract.Destroy();
+                }
+            }
+            // endReality is true, so the graphics object forces a fatal crash once its first 15
+            // ticks of flash are done.
+            room.AddObject(new NukeExplosionGraphics(2000, firstChunk.pos, 900f, 150f, 20f, 15, 6f, 150, 2700, 1500, true));
+            Destroy();
+        }
+    }
+}
