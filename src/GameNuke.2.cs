@@ -15,16 +15,9 @@ namespace FatMan
     /// Largest warhead. It does the same region-wide kill as the region nuke, then its graphics
     /// deliberately crash the game.
     /// </summary>
-    public class GameNuke : PlayerCarryableItem, IDrawable, SharedPhysics.IProjectileTracer
+    public partial class GameNuke : PlayerCarryableItem, IDrawable, SharedPhysics.IProjectileTracer
     {
-        public AbstractGameNuke Abstr
-        {
-            get;
-        }
-
-        public int facingDir = 1;
         public Creature shotBy;
-        public bool Shooting;
 
         public GameNuke(AbstractGameNuke abstr, Vector2 pos, Vector2 vel) : base(abstr)
         {
@@ -47,49 +40,11 @@ namespace FatMan
             firstChunk.vel = vel;
         }
 
-        public void ApplyPalette(RoomCamera.SpriteLeaser sLeaser, RoomCamera rCam, RoomPalette palette)
-        {
-        }
-
-        public void InitiateSprites(RoomCamera.SpriteLeaser sLeaser, RoomCamera rCam)
-        {
-            sLeaser.sprites = new FSprite[]
-            {
-                new FSprite("FatManGameNuke", true)
-                {
-                    scale = 2.0f,
-                }
-            };
-            AddToContainer(sLeaser, rCam, null);
-        }
-        public virtual void AddToContainer(RoomCamera.SpriteLeaser sLeaser, RoomCamera rCam, FContainer newContatiner)
-        {
-            if (newContatiner == null)
-            {
-                newContatiner = rCam.ReturnFContainer("Items");
-            }
-            for (int i = sLeaser.sprites.Length - 1; i >= 0; i--)
-            {
-                sLeaser.sprites[i].RemoveFromContainer();
-                newContatiner.AddChild(sLeaser.sprites[i]);
-            }
-        }
-        public void DrawSprites(RoomCamera.SpriteLeaser sLeaser, RoomCamera rCam, float timeStacker, Vector2 camPos)
-        {
-            sLeaser.sprites[0].x = Mathf.Lerp(firstChunk.lastPos.x, firstChunk.pos.x, timeStacker) - camPos.x;
-            sLeaser.sprites[0].y = Mathf.Lerp(firstChunk.lastPos.y, firstChunk.pos.y, timeStacker) - camPos.y;
-            if(facingDir > 0)
-            {
-                sLeaser.sprites[0].scaleX = 2f;
-            } else
-            {
-                sLeaser.sprites[0].scaleX = -2f;
-            }
-            if (slatedForDeletetion || this.room != rCam.room)
-            {
-                sLeaser.CleanSpritesAndRemove();
-            }
-        }
+        /// <summary>
+        /// Traces the shell from one point to the next, so anything it meets reaches HitThisObject and
+        /// HitThisChunk.
+        /// </summary>
+        public void RayCastAndHit(Vector2 from, Vector2 to) => SharedPhysics.TraceProjectileAgainstBodyChunks(this, room, from, ref to, firstChunk.rad, collisionLayer, this, true);
 
         public override void Collide(PhysicalObject otherObject, int myChunk, int otherChunk)
         {

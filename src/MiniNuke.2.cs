@@ -15,16 +15,9 @@ namespace FatMan
     /// Throwable warhead that blasts, burns and deafens the room it lands in. It explodes on any
     /// contact while Shooting is set, and always when hit by a weapon or an explosion.
     /// </summary>
-    public class MiniNuke : PlayerCarryableItem, IDrawable, SharedPhysics.IProjectileTracer
+    public partial class MiniNuke : PlayerCarryableItem, IDrawable, SharedPhysics.IProjectileTracer
     {
-        public AbstractMiniNuke Abstr
-        {
-            get;
-        }
-
-        public int facingDir = 1;
         public Creature shotBy;
-        public bool Shooting;
 
         /// <summary>
         /// Single round chunk of radius 11 and mass 0.2. The physics values match the other two
@@ -51,55 +44,11 @@ namespace FatMan
             firstChunk.vel = vel;
         }
 
-        public void ApplyPalette(RoomCamera.SpriteLeaser sLeaser, RoomCamera rCam, RoomPalette palette)
-        {
-        }
-
-        public void InitiateSprites(RoomCamera.SpriteLeaser sLeaser, RoomCamera rCam)
-        {
-            sLeaser.sprites = new FSprite[]
-            {
-                new FSprite("FatManMiniNuke", true)
-                {
-                    scale = 2.0f,
-                }
-            };
-            AddToContainer(sLeaser, rCam, null);
-        }
-        public virtual void AddToContainer(RoomCamera.SpriteLeaser sLeaser, RoomCamera rCam, FContainer newContatiner)
-        {
-            if (newContatiner == null)
-            {
-                newContatiner = rCam.ReturnFContainer("Items");
-            }
-            // Each sprite is detached before being added, so moving between containers never
-            // leaves it in two parents.
-            for (int i = sLeaser.sprites.Length - 1; i >= 0; i--)
-            {
-                sLeaser.sprites[i].RemoveFromContainer();
-                newContatiner.AddChild(sLeaser.sprites[i]);
-            }
-        }
-        public void DrawSprites(RoomCamera.SpriteLeaser sLeaser, RoomCamera rCam, float timeStacker, Vector2 camPos)
-        {
-            sLeaser.sprites[0].x = Mathf.Lerp(firstChunk.lastPos.x, firstChunk.pos.x, timeStacker) - camPos.x;
-            sLeaser.sprites[0].y = Mathf.Lerp(firstChunk.lastPos.y, firstChunk.pos.y, timeStacker) - camPos.y;
-            // scaleX keeps the magnitude of the base scale of 2 and only flips its sign to mirror
-            // the sprite.
-            if(facingDir > 0)
-            {
-                sLeaser.sprites[0].scaleX = 2f;
-            } else
-            {
-                sLeaser.sprites[0].scaleX = -2f;
-            }
-            // Sprites are released once the item is deleted or has moved to a room this camera is
-            // not showing.
-            if (slatedForDeletetion || this.room != rCam.room)
-            {
-                sLeaser.CleanSpritesAndRemove();
-            }
-        }
+        /// <summary>
+        /// Traces the shell from one point to the next, so anything it meets reaches HitThisObject and
+        /// HitThisChunk.
+        /// </summary>
+        public void RayCastAndHit(Vector2 from, Vector2 to) => SharedPhysics.TraceProjectileAgainstBodyChunks(this, room, from, ref to, firstChunk.rad, collisionLayer, this, true);
 
         /// <summary>
         /// Contact only triggers while the item is in flight as a shot. Merely touching a carried

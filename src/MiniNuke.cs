@@ -12,26 +12,6 @@ public partial class MiniNuke : PlayerCarryableItem, IDrawable
     /// </summary>
     public bool Shooting;
     
-    public MiniNuke(AbstractMiniNuke abstr, Vector2 pos, Vector2 vel) : base(abstr)
-    {
-        Abstr = abstr;
-
-        bodyChunks = new BodyChunk[1];
-        bodyChunks[0] = new BodyChunk(this, 0, new Vector2(0.0f, 0.0f), 10f, 0.5f);
-        bodyChunkConnections = new PhysicalObject.BodyChunkConnection[0];
-        airFriction = 0.999f;
-        gravity = 0.9f;
-        bounce = 0.0f;
-        surfaceFriction = 0.4f;
-        collisionLayer = 1;
-        waterFriction = 0.98f;
-        buoyancy = 0.4f;
-        firstChunk.loudness = 4f;
-        
-        firstChunk.pos = pos;
-        firstChunk.vel = vel;
-    }
-
     public void ApplyPalette(RoomCamera.SpriteLeaser sLeaser, RoomCamera rCam, RoomPalette palette)
     {
         
