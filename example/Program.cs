@@ -13,7 +13,7 @@ var nukeType = kind switch
 };
 if (nukeType is AbstractFatMan.NukeType.None)
 {
-    System.Console.WriteLine("usage: dotnet run --project example -- <mini|region|game> [scav] [distance]");
+    Console.WriteLine("usage: dotnet run --project example -- <mini|region|game> [scav] [distance]");
     return 2;
 }
 bool scav = args.Contains("scav");
@@ -63,7 +63,7 @@ if (holder is Player player)
     rooms[0].AddEntity(shell);
     shell.RealizeInRoom();
     shell.realizedObject.firstChunk.pos = player.mainBodyChunk.pos + new Vector2(distance, 1f);
-    System.Console.WriteLine($"A {kind} shell lies {distance} from the player.");
+    Console.WriteLine($"A {kind} shell lies {distance} from the player.");
     player.controls.pckp = true;
     room.Update();
     player.controls.pckp = false;
@@ -74,12 +74,12 @@ else
     // The mod gives scavengers no way to load, so this one comes with its launcher loaded.
     launcher.Abstr.loadedNuke = nukeType;
 }
-System.Console.WriteLine($"Loaded: {launcher.Abstr.loadedNuke}");
+Console.WriteLine($"Loaded: {launcher.Abstr.loadedNuke}");
 if (launcher.Abstr.loadedNuke is not AbstractFatMan.NukeType.None)
 {
     var saved = launcherAbstract.ToString();
     var parsed = (AbstractFatMan)SaveState.AbstractPhysicalObjectFromString(world, saved);
-    System.Console.WriteLine($"Launcher saves as \"{saved}\" and parses back loaded with {parsed.loadedNuke}");
+    Console.WriteLine($"Launcher saves as \"{saved}\" and parses back loaded with {parsed.loadedNuke}");
 }
 
 // Fire: the player throws; the scavenger's throw goes through the plug-in's hook.
@@ -106,24 +106,26 @@ try
         if (shot is null && room.updateList.FirstOrDefault(o => o is MiniNuke { Shooting: true } or RegionNuke { Shooting: true } or GameNuke { Shooting: true }) is PhysicalObject found)
         {
             shot = found;
-            System.Console.WriteLine($"Shot: {shot.GetType().Name} at {shot.firstChunk.pos} moving {shot.firstChunk.vel}, launcher now {launcher.Abstr.loadedNuke}");
+            Console.WriteLine($"Shot: {shot.GetType().Name} at {shot.firstChunk.pos} moving {shot.firstChunk.vel}, launcher now {launcher.Abstr.loadedNuke}");
         }
-        if (room.updateList.OfType<Explosion>().Any() || ticksAfterBlast > 0)
+        if (ticksAfterBlast > 0)
         {
-            if (ticksAfterBlast++ == 0)
-            {
-                System.Console.WriteLine($"Blast: {room.updateList.OfType<Explosion>().Count()} explosions, {room.updateList.OfType<DinoLib.Fire.Fire>().Count()} fires");
-            }
+            ticksAfterBlast++;
+        }
+        else if (room.updateList.OfType<Explosion>().Any())
+        {
+            ticksAfterBlast = 1;
+            Console.WriteLine($"Blast: {room.updateList.OfType<Explosion>().Count()} explosions, {room.updateList.OfType<DinoLib.Fire.Fire>().Count()} fires");
         }
     }
     if (shot is null)
     {
-        System.Console.WriteLine("Nothing was loaded, so throwing did nothing.");
+        Console.WriteLine("Nothing was loaded, so throwing did nothing.");
     }
 }
-catch (System.InvalidOperationException crash)
+catch (InvalidOperationException crash)
 {
-    System.Console.WriteLine($"The game crashed: {crash.Message}");
+    Console.WriteLine($"The game crashed: {crash.Message}");
     return 1;
 }
 finally
@@ -131,7 +133,7 @@ finally
     foreach (var r in rooms)
     {
         var inRoom = creatures.Where(c => c.pos.room == r.index).ToList();
-        System.Console.WriteLine($"{r.name}{(r.shelter ? " (shelter)" : "")}: {inRoom.Count} creatures, {inRoom.Count(c => c.realizedCreature?.deaf > 0)} deafened, {inRoom.Count(c => c.slatedForDeletion)} dead and removed");
+        Console.WriteLine($"{r.name}{(r.shelter ? " (shelter)" : "")}: {inRoom.Count} creatures, {inRoom.Count(c => c.realizedCreature?.deaf > 0)} deafened, {inRoom.Count(c => c.slatedForDeletion)} dead and removed");
     }
 }
 return 0;
