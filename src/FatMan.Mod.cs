@@ -81,6 +81,7 @@ public class FatManMain : BaseUnityPlugin
 		orig(self);
 		if (self.realizedObject is null && self.type == FatManFisob.FatManType && self is not AbstractFatMan)
 		{
+			self.Room.RemoveEntity(self);
 			// Keeps position and ID but not any loaded shell, so such a launcher starts empty.
 			var game = new AbstractFatMan(self.world, self.pos, self.ID);
 			self.Room.AddEntity(game);
@@ -88,18 +89,21 @@ public class FatManMain : BaseUnityPlugin
 		}
 		if (self.realizedObject is null && self.type == MiniNukeFisob.NukeType && self is not AbstractMiniNuke)
 		{
+			self.Room.RemoveEntity(self);
 			var game = new AbstractMiniNuke(self.world, self.pos, self.ID);
 			self.Room.AddEntity(game);
 			game.RealizeInRoom();
 		}
 		if (self.realizedObject is null && self.type == RegionNukeFisob.NukeType && self is not AbstractRegionNuke)
 		{
+			self.Room.RemoveEntity(self);
 			var game = new AbstractRegionNuke(self.world, self.pos, self.ID);
 			self.Room.AddEntity(game);
 			game.RealizeInRoom();
 		}
 		if (self.realizedObject is null && self.type == GameNukeFisob.NukeType && self is not AbstractGameNuke)
 		{
+			self.Room.RemoveEntity(self);
 			var game = new AbstractGameNuke(self.world, self.pos, self.ID);
 			self.Room.AddEntity(game);
 			game.RealizeInRoom();

@@ -242,20 +242,17 @@ public class FatMan : PlayerCarryableItem, IDrawable
                     {
                         case AbstractFatMan.NukeType.None:
                         {
-                            // Scans every object in the room for an undeleted shell within 45 of
-                            // the player.
+                            // Scans the objects in the room for an undeleted shell within 45 of
+                            // the player, until one is loaded.
                             for (int i2 = 0; i2 < room.physicalObjects.Length; i2++)
                             {
                                 for (int j = 0; j < room.physicalObjects[i2].Count; j++)
                                 {
-                                    if (!room.physicalObjects[i2][j].slatedForDeletetion)
+                                    if (!room.physicalObjects[i2][j].slatedForDeletetion && Abstr.loadedNuke == AbstractFatMan.NukeType.None)
                                     {
                                         if (room.physicalObjects[i2][j] is MiniNuke mini)
                                         {
                                             float dist = Vector2.Distance(player.mainBodyChunk.pos, room.physicalObjects[i2][j].firstChunk.pos);
-                                            // Every in-range shell is destroyed even once one is
-                                            // loaded, so the last match sets the kind and the rest
-                                            // are lost.
                                             if (dist <= 45)
                                             {
                                                 Abstr.loadedNuke = AbstractFatMan.NukeType.Mini;

@@ -100,6 +100,8 @@ namespace FatMan
         /// </summary>
         public void Explode()
         {
+            if (slatedForDeletetion)
+                return;
             room.AddObject(new Explosion(room, this, firstChunk.pos, 900, 9999f, 60f, 500f, 100f, 30f, shotBy, 1f, 50f, 500f));
             room.AddObject(new ShockWave(firstChunk.pos, 9999f, 1f, 200, true));
             room.PlaySound(SoundID.Bomb_Explode, firstChunk.pos, 180f, 0.1f);
@@ -109,7 +111,7 @@ namespace FatMan
                 if (nextRoom.shelter)
                     continue;
 
-                foreach (var playerAbstract in nextRoom.creatures)
+                foreach (var playerAbstract in nextRoom.creatures.ToArray())
                 {
                     if (playerAbstract.realizedCreature is not null)
                     {

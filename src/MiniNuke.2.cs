@@ -112,11 +112,13 @@ namespace FatMan
         }
 
         /// <summary>
-        /// Every trigger path calls this, and it may be reached more than once in one tick. The
+        /// Every trigger path calls this; once the item is deleted, further calls do nothing. The
         /// blast objects are added before Destroy.
         /// </summary>
         public void Explode()
         {
+            if (slatedForDeletetion)
+                return;
             Debug.Log("Kaboom");
             room.AddObject(new Explosion(room, this, firstChunk.pos, 40, 1200f, 60f, 500f, 100f, 30f, shotBy, 1f, 50f, 500f));
             // A second, wider explosion with almost no force reaches further than the damaging

@@ -100,6 +100,8 @@ namespace FatMan
         /// </summary>
         public void Explode()
         {
+            if (slatedForDeletetion)
+                return;
             Debug.Log("BIG KABOOM");
             room.AddObject(new Explosion(room, this, firstChunk.pos, 900, 9999f, 60f, 500f, 100f, 30f, shotBy, 1f, 50f, 500f));
             room.AddObject(new ShockWave(firstChunk.pos, 9999f, 1f, 120, true));
@@ -115,7 +117,7 @@ namespace FatMan
 
                 // Creatures that are not realized in a loaded room are only removed at the
                 // abstract level, with no kill or death event.
-                foreach (var playerAbstract in nextRoom.creatures)
+                foreach (var playerAbstract in nextRoom.creatures.ToArray())
                 {
                     if (playerAbstract.realizedCreature is not null)
                     {

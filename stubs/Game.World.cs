@@ -140,6 +140,15 @@ public class AbstractRoom
             entities.Add(ent);
         }
     }
+
+    public void RemoveEntity(AbstractPhysicalObject ent)
+    {
+        entities.Remove(ent);
+        if (ent is AbstractCreature creature)
+        {
+            creatures.Remove(creature);
+        }
+    }
 }
 
 public class AbstractPhysicalObject

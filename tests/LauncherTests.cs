@@ -28,7 +28,7 @@ public class LauncherTests
     }
 
     [Fact]
-    public void PickupLoadsTheShellsInReachOncePerPressAndUnloadsAFreshOne()
+    public void PickupLoadsOneShellInReachOncePerPressAndUnloadsAFreshOne()
     {
         var (room, player, launcher) = PlayerWithLauncher();
         var far = Shell<GameNuke>(room, 200f, (w, p, id) => new AbstractGameNuke(w, p, id));
@@ -39,15 +39,15 @@ public class LauncherTests
         var region = Shell<RegionNuke>(room, 140f, (w, p, id) => new AbstractRegionNuke(w, p, id));
         player.controls.pckp = true;
         Play.Ticks(room, 3);
-        Assert.Equal(AbstractFatMan.NukeType.Region, launcher.Abstr.loadedNuke);
-        Assert.True(mini.slatedForDeletetion && region.slatedForDeletetion);
-        Assert.False(far.slatedForDeletetion);
+        Assert.Equal(AbstractFatMan.NukeType.Mini, launcher.Abstr.loadedNuke);
+        Assert.True(mini.slatedForDeletetion);
+        Assert.False(region.slatedForDeletetion || far.slatedForDeletetion);
 
         player.controls = default;
         room.Update();
         Press(room, player, new Player.InputPackage { pckp = true });
         Assert.Equal(AbstractFatMan.NukeType.None, launcher.Abstr.loadedNuke);
-        Assert.Single(Play.All<RegionNuke>(room));
+        Assert.Single(Play.All<MiniNuke>(room));
     }
 
     [Fact]
@@ -112,6 +112,7 @@ public class LauncherTests
         foreach (var (type, realized) in kinds)
         {
             var plain = new AbstractPhysicalObject(room.world, type, null, new WorldCoordinate(room.abstractRoom.index, 4, 2), room.game.GetNewID());
+            room.abstractRoom.AddEntity(plain);
             plain.RealizeInRoom();
             var made = Assert.Single(room.abstractRoom.entities, e => e.ID.number == plain.ID.number);
             Assert.NotSame(plain, made);

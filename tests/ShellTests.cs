@@ -49,8 +49,7 @@ public class ShellTests
         shell = Flying(Mini(room, default), new Vector2(300f, 300f));
         shell.Shooting = true;
         room.Update();
-        Assert.True(shell.slatedForDeletetion);
-        Assert.NotEmpty(Play.All<Explosion>(room));
+        AssertWentOff(room, shell, 2, 180);
         Assert.Equal(500, met.deaf);
     }
 
