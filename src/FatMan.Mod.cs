@@ -57,10 +57,10 @@ public class FatManMain : BaseUnityPlugin
 	    {
 		    test = true;
 		    // Spawns 3000 above the grub so it falls into the room.
-		    var fire = new AbstractMiniNuke(self.room.world, self.room.GetWorldCoordinate(self.firstChunk.pos + Vector2.up * 3000), self.room.game.GetNewID());
-		    self.room.abstractRoom.AddEntity(fire);
-		    fire.RealizeInRoom();
-		    MiniNuke mini = fire.realizedObject as MiniNuke;
+		    var abstractMini = new AbstractMiniNuke(self.room.world, self.room.GetWorldCoordinate(self.firstChunk.pos + Vector2.up * 3000), self.room.game.GetNewID());
+		    self.room.abstractRoom.AddEntity(abstractMini);
+		    abstractMini.RealizeInRoom();
+		    MiniNuke mini = abstractMini.realizedObject as MiniNuke;
 		    mini.Shooting = true;
 	    }
     }
@@ -83,30 +83,30 @@ public class FatManMain : BaseUnityPlugin
 		{
 			self.Room.RemoveEntity(self);
 			// Keeps position and ID but not any loaded shell, so such a launcher starts empty.
-			var game = new AbstractFatMan(self.world, self.pos, self.ID);
-			self.Room.AddEntity(game);
-			game.RealizeInRoom();
+			var replacement = new AbstractFatMan(self.world, self.pos, self.ID);
+			self.Room.AddEntity(replacement);
+			replacement.RealizeInRoom();
 		}
 		if (self.realizedObject is null && self.type == MiniNukeFisob.NukeType && self is not AbstractMiniNuke)
 		{
 			self.Room.RemoveEntity(self);
-			var game = new AbstractMiniNuke(self.world, self.pos, self.ID);
-			self.Room.AddEntity(game);
-			game.RealizeInRoom();
+			var replacement = new AbstractMiniNuke(self.world, self.pos, self.ID);
+			self.Room.AddEntity(replacement);
+			replacement.RealizeInRoom();
 		}
 		if (self.realizedObject is null && self.type == RegionNukeFisob.NukeType && self is not AbstractRegionNuke)
 		{
 			self.Room.RemoveEntity(self);
-			var game = new AbstractRegionNuke(self.world, self.pos, self.ID);
-			self.Room.AddEntity(game);
-			game.RealizeInRoom();
+			var replacement = new AbstractRegionNuke(self.world, self.pos, self.ID);
+			self.Room.AddEntity(replacement);
+			replacement.RealizeInRoom();
 		}
 		if (self.realizedObject is null && self.type == GameNukeFisob.NukeType && self is not AbstractGameNuke)
 		{
 			self.Room.RemoveEntity(self);
-			var game = new AbstractGameNuke(self.world, self.pos, self.ID);
-			self.Room.AddEntity(game);
-			game.RealizeInRoom();
+			var replacement = new AbstractGameNuke(self.world, self.pos, self.ID);
+			self.Room.AddEntity(replacement);
+			replacement.RealizeInRoom();
 		}
 	}
 }

@@ -164,10 +164,10 @@ public class FatMan : PlayerCarryableItem, IDrawable
                         Debug.Log("how");
                         break;
                     case AbstractFatMan.NukeType.Mini:
-                        var fire = new AbstractMiniNuke(room.world, room.GetWorldCoordinate(bombPos), room.game.GetNewID());
-                        room.abstractRoom.AddEntity(fire);
-                        fire.RealizeInRoom();
-                        MiniNuke mini = fire.realizedObject as MiniNuke;
+                        var abstractMini = new AbstractMiniNuke(room.world, room.GetWorldCoordinate(bombPos), room.game.GetNewID());
+                        room.abstractRoom.AddEntity(abstractMini);
+                        abstractMini.RealizeInRoom();
+                        MiniNuke mini = abstractMini.realizedObject as MiniNuke;
                         // 20 ahead of the shell and raised by its radius so it starts clear of the
                         // launcher.
                         mini.firstChunk.pos = bombPos + Vector2.right * facingDir * 20 + Vector2.up * mini.firstChunk.rad;
@@ -182,10 +182,10 @@ public class FatMan : PlayerCarryableItem, IDrawable
                         break;
                     case AbstractFatMan.NukeType.Region:
                         
-                        var fire2 = new AbstractRegionNuke(room.world, room.GetWorldCoordinate(bombPos), room.game.GetNewID());
-                        room.abstractRoom.AddEntity(fire2);
-                        fire2.RealizeInRoom();
-                        RegionNuke region = fire2.realizedObject as RegionNuke;
+                        var abstractRegion = new AbstractRegionNuke(room.world, room.GetWorldCoordinate(bombPos), room.game.GetNewID());
+                        room.abstractRoom.AddEntity(abstractRegion);
+                        abstractRegion.RealizeInRoom();
+                        RegionNuke region = abstractRegion.realizedObject as RegionNuke;
                         region.firstChunk.pos = bombPos + Vector2.right * facingDir * 20 + Vector2.up * region.firstChunk.rad;
                         region.firstChunk.vel = Vector2.right * facingDir * 60 + (firstChunk.vel.y / 3 + 1) * Vector2.up;
                         region.Shooting = true;
@@ -194,10 +194,10 @@ public class FatMan : PlayerCarryableItem, IDrawable
                         region.shotBy = grabbedBy.Count > 0 ? grabbedBy[0].grabber : null;
                         break;
                     case AbstractFatMan.NukeType.Game:
-                        var fire3 = new AbstractGameNuke(room.world, room.GetWorldCoordinate(bombPos), room.game.GetNewID());
-                        room.abstractRoom.AddEntity(fire3);
-                        fire3.RealizeInRoom();
-                        GameNuke game = fire3.realizedObject as GameNuke;
+                        var abstractGame = new AbstractGameNuke(room.world, room.GetWorldCoordinate(bombPos), room.game.GetNewID());
+                        room.abstractRoom.AddEntity(abstractGame);
+                        abstractGame.RealizeInRoom();
+                        GameNuke game = abstractGame.realizedObject as GameNuke;
                         game.firstChunk.pos = bombPos + Vector2.right * facingDir * 20 + Vector2.up * game.firstChunk.rad;
                         game.firstChunk.vel = Vector2.right * facingDir * 60 + (firstChunk.vel.y / 3 + 1) * Vector2.up;
                         game.Shooting = true;
@@ -227,16 +227,16 @@ public class FatMan : PlayerCarryableItem, IDrawable
             var player = grabbedBy[0].grabber as Player;
             if (player is not null)
             {
-                Player.InputPackage i = player.input[0];
+                Player.InputPackage input = player.input[0];
                 // Only sideways input turns the launcher; with no input it keeps its last facing.
-                if (i.x is not 0)
+                if (input.x is not 0)
                 {
-                    facingDir = i.x;
+                    facingDir = input.x;
                 }
 
                 // Acts on the tick pickup is first pressed, not while held; it loads when empty
                 // and unloads when loaded.
-                if (i.pckp && !player.input[1].pckp)
+                if (input.pckp && !player.input[1].pckp)
                 {
                     switch (Abstr.loadedNuke)
                     {
@@ -244,15 +244,15 @@ public class FatMan : PlayerCarryableItem, IDrawable
                         {
                             // Scans the objects in the room for an undeleted shell within 45 of
                             // the player, until one is loaded.
-                            for (int i2 = 0; i2 < room.physicalObjects.Length; i2++)
+                            for (int i = 0; i < room.physicalObjects.Length; i++)
                             {
-                                for (int j = 0; j < room.physicalObjects[i2].Count; j++)
+                                for (int j = 0; j < room.physicalObjects[i].Count; j++)
                                 {
-                                    if (!room.physicalObjects[i2][j].slatedForDeletetion && Abstr.loadedNuke == AbstractFatMan.NukeType.None)
+                                    if (!room.physicalObjects[i][j].slatedForDeletetion && Abstr.loadedNuke == AbstractFatMan.NukeType.None)
                                     {
-                                        if (room.physicalObjects[i2][j] is MiniNuke mini)
+                                        if (room.physicalObjects[i][j] is MiniNuke mini)
                                         {
-                                            float dist = Vector2.Distance(player.mainBodyChunk.pos, room.physicalObjects[i2][j].firstChunk.pos);
+                                            float dist = Vector2.Distance(player.mainBodyChunk.pos, room.physicalObjects[i][j].firstChunk.pos);
                                             if (dist <= 45)
                                             {
                                                 Abstr.loadedNuke = AbstractFatMan.NukeType.Mini;
@@ -261,9 +261,9 @@ public class FatMan : PlayerCarryableItem, IDrawable
                                                 mini.Destroy();
                                             }
                                         }
-                                        if (room.physicalObjects[i2][j] is RegionNuke region)
+                                        if (room.physicalObjects[i][j] is RegionNuke region)
                                         {
-                                            float dist = Vector2.Distance(player.mainBodyChunk.pos, room.physicalObjects[i2][j].firstChunk.pos);
+                                            float dist = Vector2.Distance(player.mainBodyChunk.pos, room.physicalObjects[i][j].firstChunk.pos);
                                             if (dist <= 45)
                                             {
                                                 Abstr.loadedNuke = AbstractFatMan.NukeType.Region;
@@ -272,9 +272,9 @@ public class FatMan : PlayerCarryableItem, IDrawable
                                                 region.Destroy();
                                             }
                                         }
-                                        if (room.physicalObjects[i2][j] is GameNuke game)
+                                        if (room.physicalObjects[i][j] is GameNuke game)
                                         {
-                                            float dist = Vector2.Distance(player.mainBodyChunk.pos, room.physicalObjects[i2][j].firstChunk.pos);
+                                            float dist = Vector2.Distance(player.mainBodyChunk.pos, room.physicalObjects[i][j].firstChunk.pos);
                                             if (dist <= 45)
                                             {
                                                 Abstr.loadedNuke = AbstractFatMan.NukeType.Game;
@@ -322,7 +322,7 @@ public class FatMan : PlayerCarryableItem, IDrawable
                 }
 
                 // Throw fires only when a shell is loaded and no shot is under way.
-                if (i.thrw && Abstr.loadedNuke is not AbstractFatMan.NukeType.None && !firing)
+                if (input.thrw && Abstr.loadedNuke is not AbstractFatMan.NukeType.None && !firing)
                 {
                     firing = true;
                     room.PlaySound(SoundID.Slugcat_Throw_Creature, firstChunk, false, 2f, 0.7f);
@@ -330,11 +330,11 @@ public class FatMan : PlayerCarryableItem, IDrawable
             }
             else
             {
-                var player2 = grabbedBy[0].grabber as Scavenger;
-                if (player2 is not null)
+                var scavenger = grabbedBy[0].grabber as Scavenger;
+                if (scavenger is not null)
                 {
                     // Scavengers face by where their head looks; 0 counts as left.
-                    facingDir = player2.HeadLookDir.x > 0 ? 1 : -1;
+                    facingDir = scavenger.HeadLookDir.x > 0 ? 1 : -1;
                 }
             }
         }

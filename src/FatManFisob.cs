@@ -26,15 +26,15 @@ public class FatManFisob : Fisob
     public override AbstractPhysicalObject Parse(World world, EntitySaveData entitySaveData,
         SandboxUnlock? unlock)
     {
-        string split;
-        split = entitySaveData.CustomData;
+        string customData;
+        customData = entitySaveData.CustomData;
         // Empty custom data means no shell, so it parses to None.
-        if (string.IsNullOrEmpty(split)) split = "0";
+        if (string.IsNullOrEmpty(customData)) customData = "0";
         
         var abs = new AbstractFatMan(world, entitySaveData.Pos, entitySaveData.ID);
         // A non-numeric string also falls back to None; an out-of-range number is cast through
         // unchecked and kept as is.
-        abs.loadedNuke = (AbstractFatMan.NukeType)(int.TryParse(split, out int v) ? v : 0);
+        abs.loadedNuke = (AbstractFatMan.NukeType)(int.TryParse(customData, out int v) ? v : 0);
         return abs;
     }
 

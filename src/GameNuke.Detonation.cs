@@ -111,17 +111,17 @@ namespace FatMan
                 if (nextRoom.shelter)
                     continue;
 
-                foreach (var playerAbstract in nextRoom.creatures.ToArray())
+                foreach (var abstractCreature in nextRoom.creatures.ToArray())
                 {
-                    if (playerAbstract.realizedCreature is not null)
+                    if (abstractCreature.realizedCreature is not null)
                     {
                         if (shotBy is not null)
-                            playerAbstract.realizedCreature.SetKillTag(shotBy.abstractCreature);
-                        playerAbstract.realizedCreature.Deafen(9999);
-                        playerAbstract.realizedCreature.Die();
-                        playerAbstract.realizedCreature.Destroy();
+                            abstractCreature.realizedCreature.SetKillTag(shotBy.abstractCreature);
+                        abstractCreature.realizedCreature.Deafen(9999);
+                        abstractCreature.realizedCreature.Die();
+                        abstractCreature.realizedCreature.Destroy();
                     }
-                    playerAbstract.Destroy();
+                    abstractCreature.Destroy();
                 }
             }
             // endReality is true, so the graphics object forces a fatal crash once its first 15

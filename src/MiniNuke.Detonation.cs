@@ -129,9 +129,9 @@ namespace FatMan
             // Deafening covers every creature in the room, not only those within the blast radius.
             for(int i = 0; i < room.physicalObjects.Length; i++)
             {
-                foreach (var grab in room.physicalObjects[i])
+                foreach (var obj in room.physicalObjects[i])
                 {
-                    if (grab is Creature creature)
+                    if (obj is Creature creature)
                     {
                         creature.Deafen(500);
                     }

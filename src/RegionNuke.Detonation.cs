@@ -117,21 +117,21 @@ namespace FatMan
 
                 // Creatures that are not realized in a loaded room are only removed at the
                 // abstract level, with no kill or death event.
-                foreach (var playerAbstract in nextRoom.creatures.ToArray())
+                foreach (var abstractCreature in nextRoom.creatures.ToArray())
                 {
-                    if (playerAbstract.realizedCreature is not null)
+                    if (abstractCreature.realizedCreature is not null)
                     {
                         // The kill tag is set before Die so the death is credited to shotBy. With
                         // no shotBy, the existing tag is left untouched.
                         if (shotBy is not null)
-                            playerAbstract.realizedCreature.SetKillTag(shotBy.abstractCreature);
-                        playerAbstract.realizedCreature.Deafen(9999);
-                        playerAbstract.realizedCreature.Die();
+                            abstractCreature.realizedCreature.SetKillTag(shotBy.abstractCreature);
+                        abstractCreature.realizedCreature.Deafen(9999);
+                        abstractCreature.realizedCreature.Die();
                         // The realized body is removed before its abstract creature, so no corpse
                         // stays behind.
-                        playerAbstract.realizedCreature.Destroy();
+                        abstractCreature.realizedCreature.Destroy();
                     }
-                    playerAbstract.Destroy();
+                    abstractCreature.Destroy();
                 }
             }
             // At 2 degrees per step, 900 fires go around the ring five times, stacking five fires
