@@ -35,7 +35,7 @@ public class FatManMain : BaseUnityPlugin
 	{
 		// Fires only from the first grasp with a loaded launcher that is not already firing; any
 		// other case throws as normal.
-		if (self.grasps[0] is not null && self.grasps[0].grabbed as FatMan is { } item && item.Abstr.loadedNuke != AbstractFatMan.NukeType.None && !item.firing)
+		if (self.grasps[0] is not null && self.grasps[0].grabbed is FatMan item && item.Abstr.loadedNuke != AbstractFatMan.NukeType.None && !item.firing)
 		{
 			self.room.PlaySound(SoundID.Slugcat_Throw_Creature, item.firstChunk, false, 2f, 0.7f);
 			item.firing = true;

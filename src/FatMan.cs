@@ -99,7 +99,7 @@ public class FatMan : PlayerCarryableItem, IDrawable
         else
         {
             sLeaser.sprites[1].isVisible = true;
-            (sLeaser.sprites[1] as FFacetElementNode).element =
+            sLeaser.sprites[1].element =
                 Futile.atlasManager.GetElementWithName("FatMan" + Abstr.loadedNuke.ToString() + "Nuke");
         }
         

@@ -26,8 +26,7 @@ public class FatManFisob : Fisob
     public override AbstractPhysicalObject Parse(World world, EntitySaveData entitySaveData,
         SandboxUnlock? unlock)
     {
-        string customData;
-        customData = entitySaveData.CustomData;
+        string customData = entitySaveData.CustomData;
         // Empty custom data means no shell, so it parses to None.
         if (string.IsNullOrEmpty(customData)) customData = "0";
         

@@ -212,15 +212,11 @@ namespace FatMan
 
             public override void InitiateSprites(RoomCamera.SpriteLeaser sLeaser, RoomCamera rCam)
             {
-                RoomCamera.SpriteLeaser spriteLeaser = sLeaser;
-                FSprite[] obj = new FSprite[1];
-                FSprite[] array = obj;
-                FSprite obj2 = new FSprite("Futile_White", true);
-                obj2.shader = rCam.game.rainWorld.Shaders["FireSmoke"];
-                obj2.scale = 5f;
-                obj2.color = startRisingColor;
-                array[0] = obj2;
-                spriteLeaser.sprites = obj;
+                sLeaser.sprites = new FSprite[1];
+                sLeaser.sprites[0] = new FSprite("Futile_White", true);
+                sLeaser.sprites[0].shader = rCam.game.rainWorld.Shaders["FireSmoke"];
+                sLeaser.sprites[0].scale = 5f;
+                sLeaser.sprites[0].color = startRisingColor;
                 AddToContainer(sLeaser, rCam, rCam.ReturnFContainer("Midground"));
             }
 
