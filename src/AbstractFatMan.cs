@@ -32,8 +32,7 @@ public class AbstractFatMan : AbstractPhysicalObject
 
     public override string ToString()
     {
-        // Saves the loaded shell as a plain integer, e.g. Region is written as "1"... no: None=0,
-        // Mini=1, Region=2, Game=3.
+        // Saves the loaded shell as a plain integer: None=0, Mini=1, Region=2, Game=3.
         return this.SaveToString($"{(int)loadedNuke}");
     }
     

@@ -140,7 +140,7 @@ namespace FatMan
             {
                 room.AddObject(new Fire(shotBy, firstChunk.pos, Custom.DegToVec(i * 2) * 50f, Color.yellow, Color.red, 500, 1000, true, false));
             }
-            // The cloud is anchored 200 units below the impact point, which lifts its visual base
+            // The cloud is anchored 200 units below the impact point, which puts its visual base
             // lower than the blast.
             room.AddObject(new NukeExplosionGraphics(200, firstChunk.pos - Vector2.up * 200f, 900f, 150f, 20f, 15, 6f, 150, 2700, 1500));
             Destroy();
